@@ -92,8 +92,7 @@ public class Bus_Script : MonoBehaviour
             int AppropriateGear = CurrentGear;
             
             int i=0;
-            // The upshift search stops before the last index, so it never picks the last gear.
-            for (i = 0; i < GearRatio.Length-1; i++)
+            for (i = 0; i < GearRatio.Length; i++)
             {
                 if (FrontLeftWheel.rpm * GearRatio[i] < MaxEngineRPM)
                 {

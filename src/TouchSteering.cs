@@ -50,12 +50,13 @@ public class TouchSteering : MonoBehaviour {
 					
 				} else {
 					float computedAngle = ( 360 + Mathf.Atan2(cast.point.x-myTransform.position.x,cast.point.y-myTransform.position.y)*Mathf.Rad2Deg)%360;  
-					// A jump over 300 degrees means the finger crossed the 0 and 360 seam; only
-					// the downward crossing is corrected, an upward one adds nothing.
+					// A jump over 300 degrees means the finger crossed the 0 and 360 seam, so the
+					// jump is corrected by 360 the other way.
 					if( Mathf.Abs(computedAngle-previousAngle) > 300 ){
 						if( (computedAngle - previousAngle) < 0)
 							angleSum += (360+computedAngle - previousAngle);
-						
+						else
+							angleSum += (computedAngle - previousAngle - 360);
 					} else 
 						angleSum += (computedAngle - previousAngle);
 					
