@@ -98,9 +98,9 @@ public static class Host
 					throw new FormatException();
 			}
 		}
-		catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is InvalidOperationException || e is NullReferenceException)
+		catch (Exception)
 		{
-			Console.WriteLine("not understood: " + line);
+			Console.WriteLine("no such command or object: " + line);
 		}
 	}
 

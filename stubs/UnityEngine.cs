@@ -348,7 +348,7 @@ namespace UnityEngine
 		public static Color white => new Color { r = 1, g = 1, b = 1, a = 1 };
 	}
 
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public enum FontStyle { Bold, BoldAndItalic }
 
 	public class GUIStyleState
 	{

@@ -66,6 +66,9 @@ public class Jobs
 		TakeOutput();
 		Play("load mainMenu");
 		Assert.DoesNotContain("sign-in", TakeOutput());
+		PlayerPrefs.SetInt("socialSignIn", 0);
+		Play("tap 110 660");
+		Assert.Equal(1, PlayerPrefs.GetInt("socialSignIn"));
 		Social.refuseSignIn = false;
 		Play("tap 110 660");
 		Assert.True(GameVars.isLoggedIn);
@@ -196,7 +199,9 @@ public class Jobs
 	[Fact]
 	public void DeliveredPalletsCountAndAllOfThemWin()
 	{
-		Play("load Level 0", "move Pallet1 -20 0.5 20", "wait 0.1");
+		Play("load Level 0", "move Pallet1 -22 0.5 20", "move Pallet1 -10 0.5 5", "move Pallet1 -22 0.5 20", "wait 0.1");
+		Assert.True(Shows("label Pallets delivered: 0 of 2"));
+		Play("move Pallet1 -20 0.5 20", "wait 0.1");
 		Assert.True(Shows("label Pallets delivered: 1 of 2"));
 		Assert.False(Level.parked);
 		Play("move Pallet2 -20 0.5 20", "wait 0.1");
@@ -269,13 +274,16 @@ public class Jobs
 		Assert.Contains("score 280 reported to LEADERBOARD_ID_TOTAL_TIME", TakeOutput());
 	}
 
-	[Fact]
-	public void BestTimeKeepsTheSmaller()
+	[Theory]
+	[InlineData(40)]
+	[InlineData(200)]
+	public void BestTimeKeepsTheSmaller(int stored)
 	{
-		PlayerPrefs.SetInt("Level 0 time", 40);
+		PlayerPrefs.SetInt("Level 0 time", stored);
 		Play("load Level 0", "move Tractor 20 0 20 90", "wait 0.1");
-		Assert.Equal(40, PlayerPrefs.GetInt("Level 0 time"));
-		Assert.True(Shows("label Best time: 40 seconds!"));
+		int best = Math.Min(stored, Level.secOver.leftSeconds);
+		Assert.Equal(best, PlayerPrefs.GetInt("Level 0 time"));
+		Assert.True(Shows($"label Best time: {best} seconds!"));
 	}
 
 	[Fact]
