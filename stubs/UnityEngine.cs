@@ -312,7 +312,12 @@ namespace UnityEngine
 		public static void OpenURL(string url) => Engine.Log("Open URL: " + url);
 
 		// At the end of the frame.
-		public static void LoadLevel(string name) => LoadLevel(Engine.scenes.FindIndex(s => s.name == name));
+		public static void LoadLevel(string name)
+		{
+			int index = Engine.scenes.FindIndex(s => s.name == name);
+			if (index < 0) Engine.Log($"Level '{name}' couldn't be loaded");
+			else LoadLevel(index);
+		}
 		public static void LoadLevel(int index) => Engine.pendingLevel = index;
 	}
 
