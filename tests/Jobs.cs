@@ -100,7 +100,7 @@ public class Jobs
 		Assert.Contains("com.zalmeren.tractorparkingsimulator3d", TakeOutput());
 		Assert.False(Shows("button partnerIcon"));
 		GameVars.closeBtnClicked = false;
-		Play("tap 985 695", "tap 985 695");
+		Play("tap 985 695");
 		Assert.True(GameVars.closeBtnClicked);
 		Assert.DoesNotContain("Open URL", TakeOutput());
 	}
