@@ -107,10 +107,10 @@ public static class Host
 	static Touch Finger(TouchPhase phase, float x, float y, Vector2 delta = default) =>
 		new Touch { phase = phase, position = new Vector2(x, y), deltaPosition = delta, deltaTime = Engine.frameTime };
 
-	// One frame; a held finger stays down, still, after the frame that moved it.
+	// One frame; a held finger stays down, still, after the frame that moved it, and other fingers get id 1.
 	static void Step(params Touch[] touches)
 	{
-		Input.touches = held is Touch h ? touches.Prepend(h).ToArray() : touches;
+		Input.touches = held is Touch h ? touches.Select(x => { x.fingerId = 1; return x; }).Prepend(h).ToArray() : touches;
 		Engine.Frame();
 		if (held is Touch still && still.phase != TouchPhase.Ended)
 			held = Finger(TouchPhase.Stationary, still.position.x, still.position.y);

@@ -17,6 +17,7 @@ public class steeringwheel : MonoBehaviour
 	public Vector2 v2T2, v2T;
 	public Rect rect, touchRect;
 	public float initialMouseAngle;
+	int fingerId;
 
 	// Returned Wheel Angle
 	public float turnAngle;
@@ -61,10 +62,11 @@ public class steeringwheel : MonoBehaviour
 
 				// Get initial finger pos por later orig - actual comparation
 				initialMouseAngle = Mathf.Atan2 (v2T.y, v2T.x) - angle * Mathf.Deg2Rad;
+				fingerId = touch.fingerId;
 				isRotating = true;
 
 				// While finger is turning wheel
-			} else if (touch.phase == TouchPhase.Moved && touchRect.Contains (fingerPos) && isRotating) {
+			} else if (touch.phase == TouchPhase.Moved && touch.fingerId == fingerId && touchRect.Contains (fingerPos) && isRotating) {
 				
 				//Get actual input fingerpos
 				v2T2 = fingerPos - pivot;
@@ -72,11 +74,11 @@ public class steeringwheel : MonoBehaviour
 				// Normalise angle
 				angle = (Mathf.Atan2 (v2T2.y, v2T2.x) - initialMouseAngle) * Mathf.Rad2Deg;
 				// Maps degrees to a turn value: 90 gives 4, so the clamp below saturates after
-				// about 22.5 degrees; angles above 180 are shifted by 2880 to read as negative
-				// turns.
-				turnAngle = ((angle <= 180 ? angle * 8 : angle * 8 - 2880) / 180);
+				// about 22.5 degrees; angles beyond 180 either way are shifted by 2880 to read as
+				// turns the other way.
+				turnAngle = ((angle <= 180 ? (angle >= -180 ? angle * 8 : angle * 8 + 2880) : angle * 8 - 2880) / 180);
 				// Finger off, reset everything
-			} else if (touch.phase == TouchPhase.Ended) {
+			} else if ((touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) && touch.fingerId == fingerId) {
 				angle = 0;
 				turnAngle = 0;
 				isRotating = false;

@@ -273,13 +273,14 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended }
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public struct Touch
 	{
 		public Vector2 position, deltaPosition;
 		public float deltaTime;
 		public TouchPhase phase;
+		public int fingerId;
 	}
 
 	public static class Input

@@ -155,8 +155,13 @@ public class Jobs
 		Play("load Level 0", "hold 310 170", "hold 160 320");
 		Assert.Equal(-0.99f, Get<steeringwheel>("GUISteeringWheel").turnAngle);
 		Assert.True(Shows("label True") && Shows("texture texture at 160,170 turned 3.6"));
+		Play("tap 1000 600");
+		Assert.Equal(-0.99f, Get<steeringwheel>("GUISteeringWheel").turnAngle);
 		Play("lift");
 		Assert.Equal(0, Get<steeringwheel>("GUISteeringWheel").turnAngle);
+		// A small turn across the left side, where the arctangent wraps.
+		Play("hold 20 160", "hold 20 180");
+		Assert.InRange(Get<steeringwheel>("GUISteeringWheel").turnAngle, 0.3f, 0.4f);
 	}
 
 	[Fact]
