@@ -91,8 +91,7 @@ public class Bus_Script : MonoBehaviour
         {
             int AppropriateGear = CurrentGear;
             
-            int i=0;
-            for (i = 0; i < GearRatio.Length; i++)
+            for (int i = 0; i < GearRatio.Length; i++)
             {
                 if (FrontLeftWheel.rpm * GearRatio[i] < MaxEngineRPM)
                 {

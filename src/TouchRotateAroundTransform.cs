@@ -9,7 +9,7 @@ public class TouchRotateAroundTransform : MonoBehaviour
 	public float minY = 2.8f;
 	public float maxY = 5.29f;
 	
-	public UnityEngine.Transform pivotObject;
+	public Transform pivotObject;
 	public Vector2 sensitivity = new Vector2 (0.6f,0.3f);
 	
 	public Vector2 touchPosition;
@@ -91,12 +91,6 @@ public class TouchRotateAroundTransform : MonoBehaviour
      */
 	public bool guiHit()
 	{
-		bool result; 
-		if ( gasPedal.HitTest(touchPosition) || brakePedal.HitTest(touchPosition) || transmissionControl.HitTest(touchPosition) || steeringWheel.checkTouch(touchPosition) )
-		  result = true;
-		else
-		  result = false;
-		
-		return result;
+		return gasPedal.HitTest(touchPosition) || brakePedal.HitTest(touchPosition) || transmissionControl.HitTest(touchPosition) || steeringWheel.checkTouch(touchPosition);
 	}
 }

@@ -32,14 +32,12 @@ public class TouchSteering : MonoBehaviour {
 	
 	public virtual void  RotateWheelIfTouched (){
 		
-		RaycastHit cast = new RaycastHit();
-		Touch touch = new Touch();
+		RaycastHit cast;
 		TouchInfos infos = isGameObjectTouched(this.name);
 		
 		if(infos.isTouched){
 			
 			cast = infos.hitInfo;
-			touch = infos.touchInfo;
 			//WE IGNORE TOUCHES ON THE CENTER OF THE WHEEL
 			if(!(Vector3.Distance(cast.point,myTransform.position)<=0.02f)){
 				// A zero firstAngle means no grab is in progress; a grab that starts at exactly 0
@@ -86,8 +84,6 @@ public class TouchSteering : MonoBehaviour {
 	// Returns touch information only if the object is touch
 	public virtual TouchInfos  isGameObjectTouched ( string  objName  ){
 		
-		int  i  =  Input.touchCount;		// How many fingers are on the device?
-		Touch[] touches = Input.touches;	// Gets all the touches
 		Vector2 position;
 		Ray ray;
 		RaycastHit hit;
@@ -95,7 +91,6 @@ public class TouchSteering : MonoBehaviour {
 		foreach (Touch  touch in Input.touches) {
 			position = touch.position;
 			ray = camToUse.ScreenPointToRay (position);
-			hit = new RaycastHit();
 			// Only the first touch whose ray hits an object with this name counts.
 			if( Physics.Raycast(ray, out hit) && hit.collider.gameObject.name == objName  )		
 				return  new TouchInfos ( true , hit, touch);
@@ -113,7 +108,7 @@ public class TouchSteering : MonoBehaviour {
 			// Casts from the given position once for each active touch, so with no touches it
 			// always returns false; it is true for any collider hit, not just the wheel.
 			Ray ray = camToUse.ScreenPointToRay (position);
-			RaycastHit hit = new RaycastHit();
+			RaycastHit hit;
 			if ( Physics.Raycast(ray, out hit) )		
 					
 				return  true;

@@ -190,7 +190,7 @@ public class ingameGUI : MonoBehaviour
             // checkTriggerCount.Update copies this into Time.timeScale, so setting 0 freezes the
             // game.
             parkingLot.timeScale = 0;
-			((GameObject.Find("midPoint").GetComponent(typeof(AudioSource)) as AudioSource)).mute = true;
+			(GameObject.Find("midPoint").GetComponent(typeof(AudioSource)) as AudioSource).mute = true;
 			// Unlocks the next level under a key equal to its scene name.
 			PlayerPrefs.SetInt(parkingLot.nextLevelName, 1);
 			

@@ -286,7 +286,6 @@ namespace UnityEngine
 	public static class Input
 	{
 		public static Touch[] touches = new Touch[0];
-		public static int touchCount => touches.Length;
 	}
 
 	public static class Time
