@@ -6,11 +6,6 @@ public class destroyGuiText : MonoBehaviour {
 	
 	public int destroySeconds;
 	
-	public destroyGuiText()
-	{
-		
-	}
-	
 	IEnumerator Start () { 
 		
 		// Counts from when this object starts, while the label below counts from level load, so

@@ -5,11 +5,6 @@ public class hitSomething : MonoBehaviour {
 
 	public ingameGUI ingame;
 
-	public hitSomething()
-	{
-		
-	}
-
 	/// <summary>
 	/// Any collision except with objects tagged "noHit" marks the run as hit; the flag is only ever
 	/// set here, never cleared.

@@ -18,11 +18,6 @@ public class parkingPlace : MonoBehaviour {
 	public int minY2;
 	public int maxY2;
 
-	public parkingPlace()
-	{
-		
-	}
-
 	/// <summary>
 	/// The bus counts as parked when its position lies inside this collider's bounds and its yaw
 	/// falls in either angle window; the second window allows a reversed parking direction.

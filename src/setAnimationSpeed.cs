@@ -3,12 +3,7 @@ using UnityEngine;
 [System.Serializable]
 public class setAnimationSpeed : MonoBehaviour {
 	
-	public float speed;
-	
-	public setAnimationSpeed()
-	{
-		speed = 0.5f; 
-	}
+	public float speed = 0.5f;
 	
 	void Start () {
 		
