@@ -39,7 +39,7 @@ public void OnGUI () {
 scale.x = Screen.width/originalWidth; // calculate hor scale
 scale.y = Screen.height/originalHeight;
 scale.z = 1;
-Matrix4x4 svMat2 = GUI.matrix; // save current matrix
+Matrix4x4 svMat = GUI.matrix; // save current matrix
 // substitute matrix - only scale is altered from standard
 GUI.matrix = Matrix4x4.TRS (Vector3.zero, Quaternion.identity, scale); 
 	if (!GameVars.removeAds) if (GUI.Button(new Rect(1270 - removeAdsBtn.width, 10, removeAdsBtn.width, removeAdsBtn.height), removeAdsBtn, gui))
@@ -71,7 +71,7 @@ if (GUI.Button(new Rect(640 - startGameBtn.width - 20, 635, startGameBtn.width, 
 			Social.ShowLeaderboardUI();
 		}
     }
-	GUI.matrix = svMat2; // restore matrix before returning
+	GUI.matrix = svMat; // restore matrix before returning
 	if (!GameVars.closeBtnClicked) {
 		if (GUI.Button(new Rect((Screen.width/2)-(0.5f*(Screen.width/2)),0,Screen.width/2,Screen.height), partnerIcon))
 		{

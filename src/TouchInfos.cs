@@ -11,14 +11,14 @@ public class TouchInfos{
 	public RaycastHit hitInfo;
 	public Touch touchInfo;
 	
-	public TouchInfos(bool b, RaycastHit h, Touch t){
+	public TouchInfos(bool touched, RaycastHit hit, Touch touch){
 		
-		isTouched = b;
-		hitInfo = h; 
-		touchInfo = t;
+		isTouched = touched;
+		hitInfo = hit; 
+		touchInfo = touch;
 	}
-	public TouchInfos(bool b){
+	public TouchInfos(bool touched){
 		
-		isTouched = b;
+		isTouched = touched;
 	}
 }
