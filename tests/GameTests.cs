@@ -6,11 +6,11 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Each test starts the game as the example does, on fresh app state, and plays it with the example's commands.
-public class Jobs
+public class GameTests
 {
 	readonly StringWriter output = new StringWriter();
 
-	public Jobs()
+	public GameTests()
 	{
 		GameVars.removeAds = GameVars.unlockAllLevels = GameVars.isLoggedIn = GameVars.closeBtnClicked = false;
 		GameVars.timesFailed = 0;
@@ -173,7 +173,8 @@ public class Jobs
 		Play("drag 900 500 1000 500");
 		Assert.True(camera.position.x < -6);
 		Play("drag 900 100 900 700", "drag 900 700 900 100");
-		Assert.InRange(camera.position.y, 2.8f, 5.29f);
+		var orbit = Get<TouchRotateAroundTransform>("MainCamera");
+		Assert.InRange(camera.position.y, orbit.minY, orbit.maxY);
 	}
 
 	[Fact]
